@@ -41,6 +41,7 @@ public class AICharacter : MonoBehaviour
     private Transform tform;
 
     private Transform[] patrolPoints;
+    private int patrolIndex;
 
     private float getoutDelay = 3.0f;
 
@@ -155,6 +156,10 @@ public class AICharacter : MonoBehaviour
             case AICharacterState.Patrol: 
                 if (patrolPoints != null && patrolPoints.Length > 0)
                 {
+                    if ((tform.position - patrolPoints[patrolIndex].position).magnitude < 1f)
+                        patrolIndex = (patrolIndex + 1) % patrolPoints.Length;
+
+                    MoveToPoint(patrolPoints[patrolIndex].position, walkSpeed);
                 }
                 break;
 
@@ -359,6 +364,8 @@ public class AICharacter : MonoBehaviour
 
     private void OnNPCDied(CharLife charLife)
     {
+        if (currentState == AICharacterState.Attack && attackTarget == charLife.transform)
+            ChangeState(previousState);
     }
 
     /// <summary>
@@ -510,6 +517,7 @@ public class AICharacter : MonoBehaviour
     public void Follow(Vector3 point)
     {
         followPoint = point;
+        followTarget = null;
         ChangeState(AICharacterState.Follow);
     }
 
@@ -517,6 +525,7 @@ public class AICharacter : MonoBehaviour
     {
         followPoint = Vector3.zero;
         patrolPoints = points;
+        patrolIndex = 0;
         ChangeState(AICharacterState.Patrol);
     }
 
@@ -529,8 +538,8 @@ public class AICharacter : MonoBehaviour
     public void Escape(Transform target)
     {
         followPoint = Vector3.zero;
-        attackTarget = target;
         ChangeState(AICharacterState.Escape);
+        attackTarget = target;
     }
     
     private void ChangeState(AICharacterState state)

@@ -12,7 +12,7 @@ public class SitInCar : MonoBehaviour {
 
         // The marker points to nextPoint only while the enabled car camera follows this car;
         // otherwise it marks the car itself.
-        if (GetComponent<IndicateObjOnMap>() && Camera.main.transform.root.GetComponent<RCC_Camera>() && Camera.main.transform.root.GetComponent<RCC_Camera>().enabled && Camera.main.transform.root.GetComponent<RCC_Camera>().playerCar != null && Camera.main.transform.root.GetComponent<RCC_Camera>().playerCar.GetInstanceID() == transform.GetInstanceID())
+        if (GetComponent<IndicateObjOnMap>() && Camera.main.transform.root.GetComponent<RCC_Camera>() && Camera.main.transform.root.GetComponent<RCC_Camera>().enabled && Camera.main.transform.root.GetComponent<RCC_Camera>().playerCar != null && Camera.main.transform.root.GetComponent<RCC_Camera>().playerCar.transform.GetInstanceID() == transform.GetInstanceID())
         {
             GetComponent<IndicateObjOnMap>().Mark.target = nextPoint;
         }

@@ -40,6 +40,7 @@ public class UIColorScheme : MonoBehaviour
 
     public void SetKeyUIColor(string key)
     {
+        colorType = (ColorType)System.Enum.Parse(typeof(ColorType), key);
     }
 
     //Окращиваем UI, пишем сюда добавление новых типов окрашивания, добавлять в начало

@@ -1,0 +1,5 @@
+public enum TypeAttake
+{
+    None,
+    Melee
+}
