@@ -35,8 +35,7 @@ public static class Program
         AICharacter coward = World.Npc("Coward", new Vector3(0, 0, -5));
         Engine.Step();
         follower.Follow(player.transform);
-        patroller.Patrol(new[] { new Vector3(-30, 0, -20), new Vector3(-20, 0, -20), new Vector3(-20, 0, -30) }
-            .Select(p => { Transform t = new GameObject("PatrolPoint").transform; t.position = p; return t; }).ToArray());
+        patroller.Patrol(World.Points(new Vector3(-30, 0, -20), new Vector3(-20, 0, -20), new Vector3(-20, 0, -30)));
         coward.Escape(player.transform);
         for (int second = 0; second < 6; second += 2)
         {

@@ -68,6 +68,11 @@ public static class World
         return Set(Character(name, position).gameObject.AddComponent<AICharacter>(), "startingState", state);
     }
 
+    public static Transform[] Points(params Vector3[] positions)
+    {
+        return positions.Select(p => { Transform t = new GameObject("Point").transform; t.position = p; return t; }).ToArray();
+    }
+
     /// <summary>Puts a weapon in the character's hand, a child object at chest height.</summary>
     public static T Arm<T>(Component character, float damage) where T : Weapon
     {
