@@ -114,18 +114,18 @@ public static class Program
         Console.WriteLine("== Reward dialog ==");
         World.Ground();
         World.DialogPrefab();
-        GTADialogWindow.Show("Docks", "Deliver the car", 500, 50, () => Console.WriteLine(" accepted"), () => Console.WriteLine(" discarded"));
-        GTADialogWindow dialog = GTADialogWindow.Show("Bonus", "Well driven", 100, 10, () => Console.WriteLine(" accept handler ran"));
+        ShowAndAccept(GTADialogWindow.Show("Docks", "Deliver the car", 500, 50, () => Console.WriteLine(" accept handler ran"), () => Console.WriteLine(" discarded")));
+        ShowAndAccept(GTADialogWindow.Show("Bonus", "Well driven", 100, 10, () => Console.WriteLine(" accept handler ran")));
+    }
+
+    static void ShowAndAccept(GTADialogWindow dialog)
+    {
         Engine.Step(10);
         Console.WriteLine($" {dialog.titleText.text}: {dialog.descrText.text}, gold {dialog.goldText.text}, xp {dialog.expText.text}; "
-            + $"accept shown {dialog.acceptButton.gameObject.activeSelf}, discard shown {dialog.discardButton.gameObject.activeSelf}; "
-            + $"sorting order {dialog.GetComponent<Canvas>().sortingOrder}; paused {AppInfo.Instance.Pause}");
+            + $"accept shown {dialog.acceptButton.gameObject.activeSelf}, discard shown {dialog.discardButton.gameObject.activeSelf}; paused {AppInfo.Instance.Pause}");
         dialog.acceptButton.onClick.Invoke();
         Engine.Step();
         Console.WriteLine($" dialog gone: {dialog == null}; paused {AppInfo.Instance.Pause}");
-        UnityEngine.Object.FindObjectOfType<GTADialogWindow>().acceptButton.onClick.Invoke();
-        Engine.Step();
-        Console.WriteLine($" both closed; paused {AppInfo.Instance.Pause}");
     }
 
     static void HudAndQuests()
