@@ -137,8 +137,9 @@ public class AICharacter : MonoBehaviour
 
             case AICharacterState.Neutral: 
                 // Vector3.zero means "no waypoint". GetWayPoint also returns zero when it fails,
-                // so a blocked pick is retried with a new random direction on a later tick. Within
-                // 1 unit of the waypoint, the next one is picked straight ahead.
+                // so a blocked pick is retried with a new random direction on a later tick, and the
+                // NPC stands meanwhile. Within 1 unit of the waypoint, the next one is picked straight
+                // ahead.
                 if (followPoint == Vector3.zero)
                 {
                     Vector3 randy = Random.insideUnitSphere;
@@ -150,7 +151,7 @@ public class AICharacter : MonoBehaviour
                     followPoint = GetWayPoint(tform.forward);
                 }
 
-                MoveToPoint(followPoint, walkSpeed);
+                MoveToPoint(followPoint == Vector3.zero ? tform.position : followPoint, walkSpeed);
                 break;
 
             case AICharacterState.Patrol: 
@@ -304,7 +305,7 @@ public class AICharacter : MonoBehaviour
                         followPoint = GetWayPoint(tform.forward);
                     }
 
-                    MoveToPoint(followPoint, runSpeed);
+                    MoveToPoint(followPoint == Vector3.zero ? tform.position : followPoint, runSpeed);
                 }
                 else
                 {

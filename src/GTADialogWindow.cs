@@ -24,9 +24,10 @@ public class GTADialogWindow : MonoBehaviour {
 
         sNewDialog.transform.localScale = Vector3.one;
         sNewDialog.transform.SetAsLastSibling();
-        // A button is shown only when its handler is given.
+        // A button is shown only when its handler is given; with neither, accept is shown so the
+        // dialog can still close.
         sNewDialog.discardButton.gameObject.SetActive(OnDiscard != null);
-        sNewDialog.acceptButton.gameObject.SetActive(OnAccept != null);
+        sNewDialog.acceptButton.gameObject.SetActive(OnAccept != null || OnDiscard == null);
         // The handler runs first, then Close removes the dialog and unpauses.
         sNewDialog.acceptButton.onClick.AddListener(() => {
             OnAccept?.Invoke();

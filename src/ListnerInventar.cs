@@ -28,10 +28,12 @@ public class ListnerInventar : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Any change, up or down, in any of the five counts completes the quest.
+        // Any change, up or down, in any of the five counts completes the quest once; removing this
+        // component stops repeated completion.
         if (ak != CharParameters_Kostil.inst.InventarAk47 || pist != CharParameters_Kostil.inst.InventarDEgal || knife != CharParameters_Kostil.inst.InventarKnife || rpg != CharParameters_Kostil.inst.InventarRPG || shotg != CharParameters_Kostil.inst.InventarShotgun)
         {
             FindObjectOfType<BaseQuest>().Completed(true);
+            Destroy(this);
         }
     }
 }

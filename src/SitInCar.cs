@@ -11,12 +11,12 @@ public class SitInCar : MonoBehaviour {
         
 
         // The marker points to nextPoint only while the enabled car camera follows this car;
-        // otherwise it marks the car itself.
+        // otherwise it marks the car itself, where the car has a marker.
         if (GetComponent<IndicateObjOnMap>() && Camera.main.transform.root.GetComponent<RCC_Camera>() && Camera.main.transform.root.GetComponent<RCC_Camera>().enabled && Camera.main.transform.root.GetComponent<RCC_Camera>().playerCar != null && Camera.main.transform.root.GetComponent<RCC_Camera>().playerCar.transform.GetInstanceID() == transform.GetInstanceID())
         {
             GetComponent<IndicateObjOnMap>().Mark.target = nextPoint;
         }
-        else
+        else if (GetComponent<IndicateObjOnMap>())
         {
             GetComponent<IndicateObjOnMap>().Mark.target = transform;
         }

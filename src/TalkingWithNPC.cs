@@ -206,6 +206,8 @@ public class TalkingWithNPC : MonoBehaviour
                 _actors[i].GetComponent<Rigidbody>().isKinematic = false;
         }
 
+        _stepID = 0;
+
         if (destroyAfterEnd)
 			Destroy(gameObject);
 		else if (GetComponent<MeshRenderer>() != null)

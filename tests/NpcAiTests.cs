@@ -18,6 +18,9 @@ public class NpcAiTests
         AICharacter walker = World.Npc("Walker", Vector3.zero, AICharacterState.Neutral);
         Engine.Step(100);
         Assert.Equal(5f, walker.transform.position.magnitude, 0.01f);
+        UnityEngine.Object.FindObjectOfType<Collider>().gameObject.name = "Road";
+        Engine.Step(300);
+        Assert.True(walker.transform.position.magnitude > 8.9f);
     }
 
     [Fact]

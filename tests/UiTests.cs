@@ -10,6 +10,7 @@ public class TalkTests
     static Camera camera;
     static Button next;
     static GTAThirdPersonCharacter player;
+    static TalkingWithNPC talk;
 
     static void WalkIntoTalk(params TalkingWithNPC.TalkingStep[] steps)
     {
@@ -17,7 +18,7 @@ public class TalkTests
         camera = World.CameraRig();
         next = World.TalkingHud();
         player = World.Player(new Vector3(0, 0, 10));
-        World.Talk(World.Character("Stranger", Vector3.zero), next, steps);
+        talk = World.Talk(World.Character("Stranger", Vector3.zero), next, steps);
         World.Walk(player, -Vector3.forward, 60);
     }
 
@@ -40,6 +41,8 @@ public class TalkTests
         Assert.Equal("Locomotion", player.GetComponent<Animator>().runtimeAnimatorController.name);
         Assert.True(GameMenu.Instance.GetComponent<Canvas>().enabled);
         Assert.False(Object.FindObjectOfType<TalkingUI>().GetComponent<Canvas>().enabled);
+        talk.StartTalking();
+        Assert.False(GameMenu.Instance.GetComponent<Canvas>().enabled);
     }
 
     [Fact]
@@ -93,6 +96,7 @@ public class DialogTests
         Engine.Step();
         Assert.Equal("discard", ran);
         Assert.True(dialog == null);
+        Assert.True(Show(null, null).acceptButton.gameObject.activeSelf);
     }
 
     [Fact]
@@ -136,6 +140,9 @@ public class HudTests
         inventory.InventarKnife++;
         Engine.Step();
         Assert.True(quest.StepCompleted);
+        quest.Completed(false);
+        Engine.Step();
+        Assert.False(quest.StepCompleted);
     }
 
     [Fact]
@@ -156,6 +163,7 @@ public class HudTests
         Engine.Step();
         Assert.Equal(step.nextPoint, mark.target);
         Assert.False(quest.StepCompleted);
+        Object.Destroy(car.GetComponent<IndicateObjOnMap>());
         Engine.Step(100);
         Assert.True(quest.StepCompleted);
         Assert.True(step == null);
