@@ -89,7 +89,7 @@ public class AICharacter : MonoBehaviour
 
             // False when there is no character component or no weapon; otherwise true only when
             // the weapon is a RangedWeapon.
-            if (!tpc || (tpc && !tpc.currentWeapon))
+            if (!tpc || !tpc.currentWeapon)
                 return false;
 
             return tpc.currentWeapon as RangedWeapon != null;
@@ -142,9 +142,9 @@ public class AICharacter : MonoBehaviour
                 // ahead.
                 if (followPoint == Vector3.zero)
                 {
-                    Vector3 randy = Random.insideUnitSphere;
-                    randy.y = 0;
-                    followPoint = GetWayPoint(randy.normalized);
+                    Vector3 randomDirection = Random.insideUnitSphere;
+                    randomDirection.y = 0;
+                    followPoint = GetWayPoint(randomDirection.normalized);
                 }
                 else if ((tform.position - followPoint).magnitude < 1f)
                 {
@@ -262,11 +262,11 @@ public class AICharacter : MonoBehaviour
                         {
                             foreach(CharLife cl in CharLife.charlifes)
                             {
-                                GTAThirdPersonCharacter cHs = cl.GetComponent<GTAThirdPersonCharacter>();
+                                GTAThirdPersonCharacter character = cl.GetComponent<GTAThirdPersonCharacter>();
 
-                                if(cHs.SitInCarController != null && cHs.SitInCarController.Vehicle && cHs.SitInCarController.Vehicle.transform == followTarget)
+                                if(character.SitInCarController != null && character.SitInCarController.Vehicle && character.SitInCarController.Vehicle.transform == followTarget)
                                 {
-                                    cHs.SitInCar(null);
+                                    character.SitInCar(null);
                                 }
                             }
 
@@ -296,9 +296,9 @@ public class AICharacter : MonoBehaviour
                 {
                     if (followPoint == Vector3.zero)
                     {
-                        Vector3 randy = Random.insideUnitSphere;
-                        randy.y = 0;
-                        followPoint = GetWayPoint(randy.normalized);
+                        Vector3 randomDirection = Random.insideUnitSphere;
+                        randomDirection.y = 0;
+                        followPoint = GetWayPoint(randomDirection.normalized);
                     }
                     else if ((tform.position - followPoint).magnitude < 1f)
                     {
