@@ -75,7 +75,6 @@ public class TalkingWithNPC : MonoBehaviour
         player.runtimeAnimatorController = _talkingAnimator;
 		player.transform.position = pos;
 
-        MonoBehaviour[] scripts = player.GetComponents<MonoBehaviour>();
         player.GetComponent<Rigidbody>().isKinematic = true;
         player.GetComponent<Collider>().enabled = false;
 
@@ -117,9 +116,7 @@ public class TalkingWithNPC : MonoBehaviour
 		}
 
         //_actors[0] - NPC
-        Transform actor = null;
-
-        actor = _actors[0].transform;
+        Transform actor = _actors[0].transform;
 
         player.transform.LookAt(actor.position);
 
@@ -127,7 +124,7 @@ public class TalkingWithNPC : MonoBehaviour
         {
             actor = player.transform;
 
-            Vector3 actorPos = actor.transform.position;
+            Vector3 actorPos = actor.position;
             foreach(Animator a in _actors)
             {
                 a.transform.LookAt(actorPos);
@@ -140,15 +137,14 @@ public class TalkingWithNPC : MonoBehaviour
             player.transform.LookAt(actor.position);
         }
 
-        Vector3 position = actor.transform.position;
+        Vector3 position = actor.position;
         actor.GetComponent<Animator>().SetTrigger("StartTalking");
         actor.GetComponent<Animator>().SetFloat("BlendTalking", UnityEngine.Random.Range(0.0f, 1.0f));
-        actor.transform.position = position;
+        actor.position = position;
         // The camera sits 1.5 in front, 1 right and 1.5 up from the speaker, plus
         // deltaPositionCamera, looking 1.2 above the speaker's origin.
-        Camera.main.transform.transform.position = actor.position + actor.forward*1.5f + actor.right + actor.up*1.5f + deltaPositionCamera;
-        Camera.main.transform.transform.LookAt(actor.position + actor.up*1.2f);
-        Color tcl = Color.white;
+        Camera.main.transform.position = actor.position + actor.forward*1.5f + actor.right + actor.up*1.5f + deltaPositionCamera;
+        Camera.main.transform.LookAt(actor.position + actor.up*1.2f);
 
         if (_steps[_stepID].actorIsPlayer)
         {
@@ -156,7 +152,7 @@ public class TalkingWithNPC : MonoBehaviour
             QuestLogSystem.Instance.AddEntry(XLocalization.Get(_steps[_stepID].message),
                             Color.white,
                             player.name,
-                            tcl
+                            Color.white
                             );
         }
         else
@@ -164,7 +160,7 @@ public class TalkingWithNPC : MonoBehaviour
             QuestLogSystem.Instance.AddEntry(XLocalization.Get(_steps[_stepID].message),
                             Color.white,
                            _actors[_steps[_stepID]._actorID].gameObject.name,
-                            tcl
+                            Color.white
                             );
         }
         
