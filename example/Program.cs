@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using UnityStandardAssets.Characters.ThirdPerson;
 
 /// <summary>
-/// The host's part: builds each job's scene from World's parts, runs the loop and prints what happens.
+/// The host's part: builds each feature's scene from World's parts, runs the loop and prints what happens.
 /// </summary>
 public static class Program
 {
